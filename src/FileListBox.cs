@@ -70,6 +70,7 @@ namespace FileListBox
             set
             {
                 fsw.Filter = value;
+                WczytajListePlikow();
             }
         }
         // Propercja ŚledzenieZmian - włączenie/wyłączenie reakcji na
@@ -122,8 +123,8 @@ namespace FileListBox
             fsw = new FileSystemWatcher();
             // inicjuje zdarzenia FileSystemWatcher
             fsw.EnableRaisingEvents = false;
-            // With "*" every file is listed until Filtr is set; changing Filtr later does not
-            // reload the list by itself.
+            // With "*" every file is listed until Filtr is set; setting Filtr later reloads the
+            // list with the new filter.
             fsw.Filter = "*"; // zezwolenie na śledzenie wszystkich plików
             // Assigning an empty path here is allowed only because raising events is still off;
             // the real path is set below.
