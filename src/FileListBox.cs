@@ -104,8 +104,9 @@ namespace FileListBox
                 if (Directory.Exists(value))
                 {
                     // The watcher path changes only for an existing directory; otherwise the old
-                    // path and list are kept and a message is shown.
-                    fsw.Path = value;
+                    // path and list are kept and a message is shown. It is kept as a full path, so a
+                    // later change of the current directory moves neither the watcher nor the list.
+                    fsw.Path = System.IO.Path.GetFullPath(value);
                     if (!WczytajListePlikow())
                         MessageBox.Show("Zmiana katalogu nie powiodła się");
                 }
