@@ -96,7 +96,8 @@ namespace FileListBox
             get
             {
                 // zwraca pełną ścieżkę do katalogu
-                return System.IO.Path.GetFullPath(fsw.Path);
+                // (setter zapisuje ją w obiekcie FileSystemWatcher już jako pełną)
+                return fsw.Path;
             }
             set
             {
